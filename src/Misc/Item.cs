@@ -750,7 +750,7 @@ namespace Velsavel.Application.Misc
 
 
 
-	public class PresentButton : Entities.Button
+	public class PresentButton : Velsavel.Entities.Button
 	{
 		public enum State
 		{
@@ -775,9 +775,9 @@ namespace Velsavel.Application.Misc
 		public Application.Controller controller;
 
 		[Header("Button references")]
-		public Entities.Text text1;
+		public Velsavel.Entities.Text text1;
 
-		public Entities.Text text2;
+		public Velsavel.Entities.Text text2;
 
 		[Header("PresentButton audio references")]
 		public Audio audio;
@@ -1103,7 +1103,7 @@ namespace Velsavel.Application.Misc
 		}
 	}
 
-	public class SocialButton : Entities.Button
+	public class SocialButton : Velsavel.Entities.Button
 	{
 		[Header("Entity references")]
 		public Application.Controller controller;

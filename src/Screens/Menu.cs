@@ -215,6 +215,11 @@ namespace Velsavel.Application.Screens
 		}
 
 		[System.Serializable]
+		public struct Texts
+		{
+		}
+
+		[System.Serializable]
 		public struct Buttons
 		{
 			public Velsavel.Entities.Button btnShop;
