@@ -1,0 +1,23 @@
+using Velsavel.Application.Entities;
+
+namespace Velsavel.Application
+{
+	/// <summary>
+	/// Gives the UI the colours of the environment's current scheme.
+	/// </summary>
+	public class UICorlorController : Entity
+	{
+		[UnityEngine.Header( "UICorlorController references" )]
+		public Node[] nodes;
+		public Node background;
+
+		public virtual void UpdateUIColor()
+		{
+			foreach( Node node in nodes )
+			{
+				node.SetColor( controller.environment.GetColor() );
+			}
+			background.SetColor( controller.environment.GetBackgroundColor() );
+		}
+	}
+}
