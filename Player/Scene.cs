@@ -306,10 +306,12 @@ public static class Scene
         var bottom = menu.buttom.transform;
         menu.tutorial = Label("tutorial", menu.transform, key: "HOLD AND DRAG TO STEER");
         Press("start", menu.transform, menu.OnStart, "TAP TO START");
-        menu.txtNormal = Label("play.label", Press("play", menu.transform, menu.OnPlay).transform, key: "PLAY");
-        menu.txtEndless = Label("endless.label", Press("endless", menu.transform, menu.OnEndless).transform, key: "ENDLESS");
-        menu.normalLine = Ui<Node>("play.line", menu.transform);
-        menu.endlessLine = Ui<Node>("endless.line", menu.transform);
+        var play = Press("play", menu.transform, menu.OnPlay);
+        menu.txtNormal = Label("play.label", play.transform, key: "PLAY");
+        menu.normalLine = Label("play.line", play.transform, key: "____");
+        var endless = Press("endless", menu.transform, menu.OnEndless);
+        menu.txtEndless = Label("endless.label", endless.transform, key: "ENDLESS");
+        menu.endlessLine = Label("endless.line", endless.transform, key: "____");
         menu.selColor = Color.white;
         menu.unSelColor = new Color(1, 1, 1, 0.5f);
         menu.buttons.btnShop = Press("store", bottom, menu.OnStore, "STORE");
@@ -557,7 +559,13 @@ public static class Scene
         text.AppendLine(string.Format("score {0}  best {1}  currency {2}  level {3}  mode {4}  progress {5:0.00}",
             counter.score.current, counter.score.best, counter.currency, counter.level, controller.counter.gameType, controller.screens.game.progressForeground.GetProgress()));
         text.AppendLine("mission: " + controller.controllers.mission.GetCurrentMission().GetDescription() + " (" + controller.controllers.mission.GetCurrentMission().state + ")");
-        text.AppendLine(string.Format("ball {0} at {1} velocity {2}  camera {3}", ball.states.create ? "rolling" : "gone", ball.transform.position, ball.GetVelocity(), controller.cameras.main.transform.position));
+        var pieces = typeof(Elements).GetFields().Where(f => f.FieldType == typeof(Elements.Pool))
+            .Select(f => f.Name + " " + ((Elements.Pool)f.GetValue(controller.elements)).GetElements().Count(e => e.states.create)).Where(p => !p.EndsWith(" 0"));
+        text.AppendLine("track built to z " + controller.generator.components.plate.position.z.ToString("0") + ": " + string.Join(", ", pieces));
+        text.AppendLine(string.Format("ball {0} {6} at {1} velocity {2} speed {3:0.0}  camera {4} field of view {5:0.0}", ball.states.create ? "rolling" : "gone", ball.transform.position, ball.GetVelocity(), ball.speed, controller.cameras.main.transform.position, controller.cameraMain.fieldOfView, ball.GetComponent<Renderer>().material.mainTexture));
+        var music = controller.environment.audio.menu;
+        text.AppendLine(string.Format("music {0} {1} volume {2:0.00}  settings: sound {3}, music {4}, vibration {5}", music.clip.name, music.isPlaying ? "playing" : "stopped", music.volume,
+            Velsavel.Audio.Sound.state, Velsavel.Audio.Music.state, Vibration.state));
         foreach (var gameObject in Host.Objects())
         {
             if (gameObject.activeInHierarchy && (gameObject.GetComponent<Screen>() != null || gameObject == controller.controllers.notifications.banner.gameObject))
