@@ -152,7 +152,7 @@ public static class Scene
         disk.meshRender = disk.transform.GetChild(0).GetComponent<MeshRenderer>();
         disk.diskType = type;
         disk.leng = 30;
-        disk.jumpRate = 1.2f;
+        disk.jumpRate = 1.5f;
         return disk;
     }
 
@@ -219,7 +219,7 @@ public static class Scene
 
         // Steering, whose colour the track elements follow.
         var control = Solid<Control>("control");
-        control.scale = 30;
+        control.scale = 50;
         control.factor = 6;
         control.cameraPositionRange = 2;
         control.cameraPositionFactor = 0.5f;
@@ -562,7 +562,7 @@ public static class Scene
         var pieces = typeof(Elements).GetFields().Where(f => f.FieldType == typeof(Elements.Pool))
             .Select(f => f.Name + " " + ((Elements.Pool)f.GetValue(controller.elements)).GetElements().Count(e => e.states.create)).Where(p => !p.EndsWith(" 0"));
         text.AppendLine("track built to z " + controller.generator.components.plate.position.z.ToString("0") + ": " + string.Join(", ", pieces));
-        text.AppendLine(string.Format("ball {0} {6} at {1} velocity {2} speed {3:0.0}  camera {4} field of view {5:0.0}", ball.states.create ? "rolling" : "gone", ball.transform.position, ball.GetVelocity(), ball.speed, controller.cameras.main.transform.position, controller.cameraMain.fieldOfView, ball.GetComponent<Renderer>().material.mainTexture));
+        text.AppendLine(string.Format("ball {0} at {1} velocity {2} speed {3:0.0} skin {6}  camera {4} field of view {5:0.0}", ball.states.create ? "rolling" : "gone", ball.transform.position, ball.GetVelocity(), ball.speed, controller.cameras.main.transform.position, controller.cameraMain.fieldOfView, ball.GetComponent<Renderer>().material.mainTexture?.name ?? "none"));
         var music = controller.environment.audio.menu;
         text.AppendLine(string.Format("music {0} {1} volume {2:0.00}  settings: sound {3}, music {4}, vibration {5}", music.clip.name, music.isPlaying ? "playing" : "stopped", music.volume,
             Velsavel.Audio.Sound.state, Velsavel.Audio.Music.state, Vibration.state));

@@ -67,14 +67,16 @@ public class JobTests : World
         Play();
         Host.Pointer(360, true);
         Frames(2);
-        Host.Pointer(360 + 30 * 3, true);
+        Host.Pointer(360 + 50 * 3, true);
         Frames(30);
         Assert.Equal(3, controller.character.transform.position.x, 1);
         Assert.Equal(1, controller.cameras.parent.transform.position.x, 3);
+        Host.Pointer(510, false);
+        Frames(1);
+        Host.Pointer(0, true);
+        Frames(1);
         Host.Pointer(720, true);
         Frames(60);
-        Host.Pointer(720, false);
-        Frames(1);
         Assert.Equal(10, controller.character.transform.position.x, 3);
     }
 

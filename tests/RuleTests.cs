@@ -74,10 +74,10 @@ public class ControlRules : World
         Assert.Equal(0, controller.character.transform.position.x);
         Host.Pointer(360, true);
         Frames(1);
-        Host.Pointer(360 + 30 * 3, true);
+        Host.Pointer(360 + 50 * 3, true);
         Frames(1);
         Assert.Equal(0.5f, controller.character.transform.position.x, 3);
-        Host.Pointer(450, false);
+        Host.Pointer(510, false);
         Frames(10);
         Assert.Equal(0.5f, controller.character.transform.position.x, 3);
         Assert.Equal(0.25f, controller.cameras.parent.transform.position.x, 3);

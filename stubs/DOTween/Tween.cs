@@ -141,16 +141,6 @@ namespace DG.Tweening
         {
             return !this.killed && !this.complete;
         }
-
-        public bool IsPlaying()
-        {
-            return this.IsActive() && this.playing;
-        }
-
-        public float Duration(bool includeLoops = true)
-        {
-            return includeLoops ? this.FullDuration : this.duration;
-        }
     }
 
     public abstract class Tweener : Tween

@@ -39,7 +39,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial = new Material();
         bool instanced;
 
@@ -142,11 +141,6 @@ namespace UnityEngine
             this.isPlaying = true;
             Console.WriteLine(string.Format("[sound] {0} ({1}) volume {2:0.00} pitch {3:0.00}", this.name, this.clip != null ? this.clip.name : "no clip", this.volume, this.pitch));
         }
-
-        public void Stop()
-        {
-            this.isPlaying = false;
-        }
     }
 
     public static class Time
@@ -154,7 +148,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get { return time; } }
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     /// <summary>The pointer. Host.Pointer sets it, as a finger or mouse would.</summary>
@@ -184,11 +177,6 @@ namespace UnityEngine
     public static class Application
     {
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-
-        public static void OpenURL(string url)
-        {
-            Console.WriteLine("[link] " + url);
-        }
     }
 
     public static class RenderSettings
@@ -270,11 +258,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Values()[key] = value;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values().ContainsKey(key);
         }
 
         public static void Save()

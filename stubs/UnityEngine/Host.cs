@@ -38,7 +38,6 @@ namespace UnityEngine
         {
             Time.deltaTime = step;
             Time.time += step;
-            Time.frameCount++;
             var scene = objects.ToArray();
             foreach (var gameObject in scene)
             {

@@ -38,11 +38,6 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate<Object>(original);
-        }
-
         static void Copy(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(source.name);

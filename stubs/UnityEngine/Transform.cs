@@ -89,11 +89,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return this.parent_ != null ? this.parent_.eulerAngles + this.localEulerAngles : this.localEulerAngles; }
-        }
-
         /// <summary>Turns the object about an axis through a point, by angle degrees.</summary>
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {

@@ -165,8 +165,6 @@ namespace UnityEngine
 
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Abs(float f) { return System.Math.Abs(f); }
         public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
         public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
         public static float Sin(float f) { return (float)System.Math.Sin(f); }
