@@ -124,10 +124,18 @@ public static class Scene
     static T Piece<T>(string name, string tag, float length) where T : Element, new()
     {
         var piece = Make(name, null, false).AddComponent<T>();
-        var surface = Solid<Node>(name + ".surface", piece.transform, true, tag);
+        var surface = Add<MeshRenderer>(name + ".surface", piece.transform, true, tag);
         surface.transform.localPosition = new Vector3(0, -length, length / 2);
         Box(surface, false);
         return piece;
+    }
+
+    /// <summary>The jump edge at the end of a tunnel, 120 down and length on.</summary>
+    static void Jump(Component tunnel, float length)
+    {
+        var edge = Add<BoxCollider>(tunnel.name + ".jump", tunnel.transform, true, "JUMP");
+        edge.isTrigger = true;
+        edge.transform.localPosition = new Vector3(0, -120, length);
     }
 
     static Coin[] Coins(Component parent, int count, float length)
@@ -250,16 +258,12 @@ public static class Scene
         tunnel.roadRender = tunnel.transform.GetChild(0).GetComponent<MeshRenderer>();
         tunnel.topRender = Add<MeshRenderer>("tunnel.top", tunnel.transform);
         tunnel.dangerRender = Add<MeshRenderer>("tunnel.danger", tunnel.transform);
-        tunnel.left = Make("tunnel.left", tunnel.transform, true, "DANGER");
-        tunnel.left.transform.localPosition = new Vector3(-2, -15, 0);
-        Box(tunnel.left.AddComponent<MeshRenderer>(), false);
-        tunnel.right = Make("tunnel.right", tunnel.transform, true, "DANGER");
-        tunnel.right.transform.localPosition = new Vector3(2, -15, 0);
-        Box(tunnel.right.AddComponent<MeshRenderer>(), false);
-        Box(Add<Node>("tunnel.jump", tunnel.transform, true, "JUMP"), true).transform.localPosition = new Vector3(0, -120, 75);
+        tunnel.left = Box(Add<MeshRenderer>("tunnel.left", tunnel.transform, true, "DANGER"), false).gameObject;
+        tunnel.right = Box(Add<MeshRenderer>("tunnel.right", tunnel.transform, true, "DANGER"), false).gameObject;
+        Jump(tunnel, 75);
         tunnel.leng = 75;
         var begin = Piece<BeginTunnel>("begin", "BEGIN", 60);
-        Box(Add<Node>("begin.jump", begin.transform, true, "JUMP"), true).transform.localPosition = new Vector3(0, -120, 70);
+        Jump(begin, 70);
         var roller = Piece<Roller>("roller", "ROLLER", 100);
         roller.meshRender = roller.transform.GetChild(0).GetComponent<MeshRenderer>();
         roller.leng = 170;

@@ -102,6 +102,21 @@ public class GeneratorRules : World
     }
 
     [Fact]
+    public void ANewRunReusesTheDestroyedPiecesWhole()
+    {
+        Start();
+        Play();
+        Build(3000);
+        Fall();
+        Frames(30);
+        Tap("again");
+        Assert.All(controller.elements.plate.GetElements().Where(e => e.states.create), p => Assert.True(p.transform.position.z < 400));
+        Build(3000);
+        Assert.Single(controller.elements.begin.GetElements());
+        Assert.All(controller.elements.tunnels.GetElements().Where(e => e.states.create), t => Assert.True(t.transform.GetChild(0).gameObject.activeSelf));
+    }
+
+    [Fact]
     public void SlopesDisksAndRollersComeWithTheirLevels()
     {
         Start();

@@ -12,6 +12,9 @@ namespace Velsavel.Application.Popups
 			return false;
 		}
 
+		/// <summary>
+		/// The finish still counts this game for the completed mission; the next one comes after.
+		/// </summary>
 		protected override void OnClaimed()
 		{
 			controller.ChangeState( Controller.State.FINISH );
