@@ -75,7 +75,7 @@ namespace UnityEngine
                 {
                     foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if ((field.Attributes & FieldAttributes.NotSerialized) == 0 && !field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
+                        if (!field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
                         {
                             fields.Add(field);
                         }
