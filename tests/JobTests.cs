@@ -207,12 +207,7 @@ public class JobTests : World
     [Fact]
     public void ACompletedMissionIsNotifiedRewardedAndFollowed()
     {
-        Storage.SetInt("missions.0", 1);
-        Storage.SetInt("missions.0.state", (int)Mission.State.NORMAL);
-        Storage.SetInt("missions.0.type", (int)Mission.Type.SCORE);
-        Storage.SetInt("missions.0.behaviour", (int)Mission.Behaviour.PROGRESSIVE);
-        Storage.SetInt("missions.0.values.complete", 50);
-        Storage.SetInt("missions.0.values.currency", 30);
+        SaveMission(Mission.Type.SCORE, Mission.Behaviour.PROGRESSIVE, 50, currency: 30);
         Start();
         Assert.Equal("GET 50 POINTS", controller.controllers.mission.GetCurrentMission().GetDescription());
         Play();

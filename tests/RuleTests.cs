@@ -274,16 +274,6 @@ public class LoseRules : World
 /// <summary>Missions: Mission and its controller.</summary>
 public class MissionRules : World
 {
-    void Saved(Mission.Type type, Mission.Behaviour behaviour, int complete, int games = 0)
-    {
-        Storage.SetInt("missions.0", 1);
-        Storage.SetInt("missions.0.state", (int)Mission.State.NORMAL);
-        Storage.SetInt("missions.0.type", (int)type);
-        Storage.SetInt("missions.0.behaviour", (int)behaviour);
-        Storage.SetInt("missions.0.values.complete", complete);
-        Storage.SetInt("missions.0.values.games", games);
-    }
-
     Mission Current
     {
         get { return controller.controllers.mission.GetCurrentMission(); }
@@ -304,7 +294,7 @@ public class MissionRules : World
     [Fact]
     public void ProgressAddsUpAcrossGamesAndCompletesOnce()
     {
-        Saved(Mission.Type.SCORE, Mission.Behaviour.PROGRESSIVE, 100);
+        SaveMission(Mission.Type.SCORE, Mission.Behaviour.PROGRESSIVE, 100);
         Storage.SetInt("values.score.best", 10000);
         Start();
         Play();
@@ -325,7 +315,7 @@ public class MissionRules : World
     [Fact]
     public void AGameLimitedMissionStartsOverAfterItsGames()
     {
-        Saved(Mission.Type.CURRENCY, Mission.Behaviour.GAMES, 50, 2);
+        SaveMission(Mission.Type.CURRENCY, Mission.Behaviour.GAMES, 50, 2);
         Start();
         Assert.Equal("COLLECT 50 GEMS IN 2 GAMES", Current.GetDescription());
         Play();

@@ -39,12 +39,8 @@ public abstract class World : IDisposable
         }
         if (Storage.GetInt("missions.0") == 0)
         {
-            // A saved mission that no test completes by chance: jump 1000 times.
-            Storage.SetInt("missions.0", 1);
-            Storage.SetInt("missions.0.state", (int)Mission.State.NORMAL);
-            Storage.SetInt("missions.0.type", (int)Mission.Type.JUMP);
-            Storage.SetInt("missions.0.behaviour", (int)Mission.Behaviour.PROGRESSIVE);
-            Storage.SetInt("missions.0.values.complete", 1000);
+            // A saved mission that no test completes by chance.
+            SaveMission(Mission.Type.JUMP, Mission.Behaviour.PROGRESSIVE, 1000);
         }
         if (level > 0)
         {
@@ -52,6 +48,18 @@ public abstract class World : IDisposable
         }
         controller = Scene.Build();
         Frames(2);
+    }
+
+    /// <summary>The first mission, as a saved game holds it.</summary>
+    protected static void SaveMission(Mission.Type type, Mission.Behaviour behaviour, int complete, int games = 0, int currency = 0)
+    {
+        Storage.SetInt("missions.0", 1);
+        Storage.SetInt("missions.0.state", (int)Mission.State.NORMAL);
+        Storage.SetInt("missions.0.type", (int)type);
+        Storage.SetInt("missions.0.behaviour", (int)behaviour);
+        Storage.SetInt("missions.0.values.complete", complete);
+        Storage.SetInt("missions.0.values.games", games);
+        Storage.SetInt("missions.0.values.currency", currency);
     }
 
     /// <summary>Quits and starts the program again over the same saved settings.</summary>
