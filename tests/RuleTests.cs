@@ -248,10 +248,21 @@ public class LoseRules : World
     }
 
     [Fact]
-    public void ADueDailyRewardComesAfterALostRunAndAfterASkippedRevive()
+    public void ADueDailyRewardComesAfterALostRunOrASkippedReviveAndThenTheFinish()
     {
         Start();
         Play();
+        Storage.SetInt("promotion.time", 0);
+        Fall();
+        Frames(30);
+        Assert.Equal(Controller.State.PROMOTION, controller.state);
+        Frames(60);
+        Tap("day1");
+        Frames(250);
+        Tap("promotion.close");
+        Assert.Equal(Controller.State.FINISH, controller.state);
+        Assert.Equal(1, controller.controllers.mission.GetCurrentMission().values.plays);
+        Tap("again");
         Frames(200);
         Storage.SetInt("promotion.time", 0);
         Fall(controller.character.GetPositionZ());
@@ -263,11 +274,6 @@ public class LoseRules : World
         Frames(250);
         Tap("promotion.close");
         Assert.Equal(Controller.State.FINISH, controller.state);
-        Storage.SetInt("promotion.time", 0);
-        Tap("again");
-        Fall();
-        Frames(30);
-        Assert.Equal(Controller.State.PROMOTION, controller.state);
     }
 }
 
@@ -400,7 +406,7 @@ public class RewardRules : World
         Assert.Equal(4, Day(25, 3));
         Assert.Equal(1, Day(49, 3));
         Assert.Equal(1, Day(25, 7));
-        Assert.Equal(0, Storage.GetInt("promotion.index"));
+        Assert.Equal(2, Day(25, 1));
         Assert.Equal(0, Day(23, 3));
         Assert.True(Storage.GetInt("promotion.time") <= Times.DayFirstSecond());
     }

@@ -43,11 +43,11 @@ namespace Velsavel.Application.Screens
 					Storage.SetInt ("promotion.time", Times.DayFirstSecond ());
 					index = Storage.GetInt ("promotion.index", 0) + 1;
 				}
-				// After day 7 the cycle starts again at day 1, and the stored index is saved as 0.
+				// After day 7 the cycle starts again at day 1.
 				if(index >= 8)
 				{
 					index = 1;
-					Storage.SetInt("promotion.index", 0);
+					Storage.SetInt("promotion.index", index);
 					Storage.Save ();
 				}
 				else
@@ -138,7 +138,7 @@ namespace Velsavel.Application.Screens
 			Hide(() => {
 				switch (controller.p) 
 				{
-				case Controller.State.GAME: case Controller.State.REVIVE:
+				case Controller.State.GAME: case Controller.State.LOSE: case Controller.State.REVIVE:
 					controller.ChangeState(Controller.State.FINISH);
 					break;
 				case Controller.State.NONE: 
