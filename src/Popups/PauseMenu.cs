@@ -1,7 +1,7 @@
 namespace Velsavel.Application.Popups
 {
 	/// <summary>
-	/// Shown while the run is paused: resume goes on with it, home returns to the menu.
+	/// Shown while the run is paused: resume goes on with it, home leaves it for the menu.
 	/// </summary>
 	public class PauseMenu : Screens.Screen
 	{
@@ -18,6 +18,7 @@ namespace Velsavel.Application.Popups
 			Hide( () =>
 			{
 				controller.Resume();
+				controller.character.Destroy();
 				controller.screens.game.Hide( () =>
 				{
 					controller.ChangeState( Controller.State.MENU );

@@ -247,6 +247,10 @@ namespace Velsavel
 		/// </summary>
 		public virtual void Pause()
 		{
+			if( pause.state )
+			{
+				return;
+			}
 			pause.state = true;
 			foreach( Tween tween in tweens )
 			{
