@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -16,6 +17,7 @@ public static class Program
         Console.WriteLine(Help);
         Console.WriteLine(Scene.Show(controller));
         float x = Screen.width / 2f;
+        bool pressed = false;
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -48,14 +50,18 @@ public static class Program
                         break;
                     case "press":
                     case "move":
-                        if (!float.TryParse(argument, out x))
+                        float at;
+                        if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out at))
                         {
                             Console.WriteLine(words[0] + " takes a screen x in pixels");
                             break;
                         }
-                        Host.Pointer(x, true);
+                        x = at;
+                        pressed |= words[0] == "press";
+                        Host.Pointer(x, pressed);
                         break;
                     case "release":
+                        pressed = false;
                         Host.Pointer(x, false);
                         break;
                     case "touch":

@@ -509,7 +509,8 @@ public static class Scene
         return button;
     }
 
-    /// <summary>Clicks the shown button of that name, as the event system would.</summary>
+    /// <summary>Clicks the shown button of that name, as the event system would: a screen shown
+    /// over the button's screen takes the tap instead.</summary>
     public static string Tap(string name)
     {
         foreach (var gameObject in Host.Objects())
@@ -520,6 +521,17 @@ public static class Scene
                 if (button != null && !button.interactions)
                 {
                     return name + " does not take taps now";
+                }
+                var screen = gameObject.transform;
+                while (screen.parent != null && screen.GetComponent<Screen>() == null)
+                {
+                    screen = screen.parent;
+                }
+                var over = Host.Objects().Select(o => o.transform).SkipWhile(t => t != screen).Skip(1)
+                    .FirstOrDefault(t => t.parent == screen.parent && t.GetComponent<Screen>() != null && t.gameObject.activeInHierarchy);
+                if (over != null)
+                {
+                    return name + " is under " + over.name;
                 }
                 gameObject.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData());
                 return "tapped " + name;

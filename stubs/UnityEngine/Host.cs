@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public const float step = 1f / 60f;
+        const float step = 1f / 60f;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -25,8 +25,9 @@ namespace UnityEngine
             Input.mousePosition = new Vector3(x, Screen.height / 2f, 0);
             if (pressed != Input.pressed)
             {
-                Input.down = pressed;
-                Input.up = !pressed;
+                // A press and a release between two frames are both seen in the next one.
+                Input.down |= pressed;
+                Input.up |= !pressed;
             }
             Input.pressed = pressed;
         }
