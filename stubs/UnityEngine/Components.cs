@@ -115,11 +115,6 @@ namespace UnityEngine
         {
             get { return this.collider.gameObject; }
         }
-
-        public Transform transform
-        {
-            get { return this.collider.transform; }
-        }
     }
 
     public class Camera : Behaviour
@@ -196,7 +191,7 @@ namespace UnityEngine
     /// blank placeholder of the asked type; a missing text comes back null.</summary>
     public static class Resources
     {
-        public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        static readonly string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object
         {
@@ -283,7 +278,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
 }

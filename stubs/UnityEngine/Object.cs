@@ -13,11 +13,6 @@ namespace UnityEngine
 
         internal bool destroyed;
 
-        public override string ToString()
-        {
-            return this.name;
-        }
-
         /// <summary>
         /// Copies the hierarchy of a game object (or of a component's object) as the engine does
         /// for prefabs: serialized fields are copied and references into the copied hierarchy are
@@ -65,7 +60,7 @@ namespace UnityEngine
 
         static readonly Dictionary<Type, List<FieldInfo>> serialized = new Dictionary<Type, List<FieldInfo>>();
 
-        /// <summary>The fields the engine serializes: public ones and [SerializeField] ones.</summary>
+        /// <summary>The fields the engine serializes: the public ones.</summary>
         static List<FieldInfo> Serialized(Type type)
         {
             if (!serialized.TryGetValue(type, out var fields))
@@ -73,9 +68,9 @@ namespace UnityEngine
                 fields = new List<FieldInfo>();
                 for (var t = type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 {
-                    foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                     {
-                        if (!field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
+                        if (!field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly)
                         {
                             fields.Add(field);
                         }
@@ -161,11 +156,6 @@ namespace UnityEngine
             get { return (Transform)this.components[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return this.activeSelf_; }
@@ -245,12 +235,6 @@ namespace UnityEngine
         {
             get { return this.gameObject_ != null ? this.gameObject_.name : null; }
             set { this.gameObject_.name = value; }
-        }
-
-        public string tag
-        {
-            get { return this.gameObject_.tag; }
-            set { this.gameObject_.tag = value; }
         }
 
         public T GetComponent<T>()

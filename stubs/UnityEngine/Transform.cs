@@ -17,7 +17,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return this.parent_; }
-            set { this.SetParent(value, true); }
         }
 
         public int childCount

@@ -20,16 +20,6 @@ namespace UnityEngine
         {
             return new Vector2(v.x, v.y);
         }
-
-        public static implicit operator Vector3(Vector2 v)
-        {
-            return new Vector3(v.x, v.y, 0);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("({0:0.00}, {1:0.00})", this.x, this.y);
-        }
     }
 
     [Serializable]
@@ -150,11 +140,6 @@ namespace UnityEngine
                 case 4: return new Color(t, p, v);
                 default: return new Color(v, p, q);
             }
-        }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0:0.000}, {1:0.000}, {2:0.000}, {3:0.000})", this.r, this.g, this.b, this.a);
         }
     }
 
