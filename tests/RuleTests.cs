@@ -255,12 +255,7 @@ public class LoseRules : World
         Storage.SetInt("promotion.time", 0);
         Fall();
         Frames(30);
-        Assert.Equal(Controller.State.PROMOTION, controller.state);
-        Frames(60);
-        Tap("day1");
-        Frames(250);
-        Tap("promotion.close");
-        Assert.Equal(Controller.State.FINISH, controller.state);
+        TakeTheRewardAndClose();
         Assert.Equal(1, controller.controllers.mission.GetCurrentMission().values.plays);
         Tap("again");
         Frames(200);
@@ -268,6 +263,11 @@ public class LoseRules : World
         Fall(controller.character.GetPositionZ());
         Frames(30);
         Tap("skip");
+        TakeTheRewardAndClose();
+    }
+
+    void TakeTheRewardAndClose()
+    {
         Assert.Equal(Controller.State.PROMOTION, controller.state);
         Frames(60);
         Tap("day1");

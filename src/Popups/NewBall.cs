@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 
 using Velsavel.Application.Misc;
 
@@ -23,21 +23,15 @@ namespace Velsavel.Application.Popups
 		/// </summary>
 		public virtual void Show( Item.Type type, Action done )
 		{
-			foreach( IEnumerable<IEnumerable<Item>> types in controller.controllers.store.GetTypes() )
+			Item locked = controller.controllers.store.items.FirstOrDefault( i => i.type == type && i.state == Item.State.LOCKED );
+			if( locked != null )
 			{
-				foreach( IEnumerable<Item> items in types )
-				{
-					foreach( Item item in items )
-					{
-						if( item.type == type && item.state == Item.State.LOCKED )
-						{
-							Show( item, done );
-							return;
-						}
-					}
-				}
+				Show( locked, done );
 			}
-			done();
+			else
+			{
+				done();
+			}
 		}
 
 		public virtual void Show( Item item, Action done )

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using Velsavel.Application.Misc;
 
@@ -55,29 +56,19 @@ namespace Velsavel.Application.Screens
 		/// </summary>
 		protected virtual void UpdateElements()
 		{
-			foreach( IEnumerable<IEnumerable<Item>> type in controller.controllers.store.GetTypes() )
+			foreach( Item item in controller.controllers.store.items.Where( i => i.type == Item.Type.BALL ) )
 			{
-				foreach( IEnumerable<Item> items in type )
+				Velsavel.Entities.Button button;
+				if( !elements.TryGetValue( item, out button ) )
 				{
-					foreach( Item item in items )
-					{
-						if( item.type != Item.Type.BALL )
-						{
-							continue;
-						}
-						Velsavel.Entities.Button button;
-						if( !elements.TryGetValue( item, out button ) )
-						{
-							button = UnityEngine.Object.Instantiate( element );
-							button.name = "ball." + item.index;
-							button.SetParent( content, false );
-							button.actions.AddListener( () => OnElement( item ) );
-							elements[item] = button;
-						}
-						button.Create( true );
-						button.GetComponentsInChildren<Velsavel.Entities.Text>( true )[0].SetData( item.index, item.state == Item.State.LOCKED ? item.price.ToString() : item.state == Item.State.SELECTED ? "SELECTED" : string.Empty );
-					}
+					button = UnityEngine.Object.Instantiate( element );
+					button.name = "ball." + item.index;
+					button.SetParent( content, false );
+					button.actions.AddListener( () => OnElement( item ) );
+					elements[item] = button;
 				}
+				button.Create( true );
+				button.GetComponentsInChildren<Velsavel.Entities.Text>( true )[0].SetData( item.index, item.state == Item.State.LOCKED ? item.price.ToString() : item.state == Item.State.SELECTED ? "SELECTED" : string.Empty );
 			}
 		}
 	}

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component,
 // Behaviour, MonoBehaviour). Not the engine: only what the game calls, so that its scripts run.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -110,15 +109,6 @@ namespace UnityEngine
                 for (int i = 0; i < array.Length; i++)
                 {
                     result.SetValue(CopyValue(array.GetValue(i), map), i);
-                }
-                return result;
-            }
-            if (value is IList list)
-            {
-                var result = (IList)Activator.CreateInstance(type);
-                foreach (var item in list)
-                {
-                    result.Add(CopyValue(item, map));
                 }
                 return result;
             }
