@@ -54,7 +54,7 @@ namespace Velsavel.Application
 
 		/// <summary>
 		/// A locked item is unlocked and selected, and the unlock popup shows it; the popup then
-		/// goes on to the finish.
+		/// goes on as after a win.
 		/// </summary>
 		public virtual bool UnLock( Item.Type type, int index )
 		{
@@ -64,12 +64,12 @@ namespace Velsavel.Application
 				return false;
 			}
 			item.ChangeState( controller, Item.State.SELECTED );
-			controller.popups.unlock.newBall.Show( item, () => controller.ChangeState( Controller.State.FINISH ) );
+			controller.popups.unlock.newBall.Show( item, controller.environment.OnWinDone );
 			return true;
 		}
 
 		/// <summary>
-		/// A locked ball is offered in the unlock popup, which then goes on to the finish.
+		/// A locked ball is offered in the unlock popup, which then goes on as after a win.
 		/// </summary>
 		public virtual bool ShowNewBallUnlock( int index )
 		{
@@ -78,7 +78,7 @@ namespace Velsavel.Application
 			{
 				return false;
 			}
-			controller.popups.unlock.newBall.Show( item, () => controller.ChangeState( Controller.State.FINISH ) );
+			controller.popups.unlock.newBall.Show( item, controller.environment.OnWinDone );
 			return true;
 		}
 

@@ -342,18 +342,27 @@ namespace Velsavel.Application
 					// popup.
 					if( !needNotify )
 					{
-						switch( controller.controllers.mission.GetCurrentMission().state )
-						{
-							case Application.Misc.Mission.State.NORMAL:
-								controller.ChangeState( Controller.State.FINISH );
-								break;
-							case Application.Misc.Mission.State.COMPLETE:
-								controller.popups.currency.mission.Show( null );
-								break;
-						}
+						OnWinDone();
 					}
 				} );
 			} ) );
+		}
+
+		/// <summary>
+		/// After a win: the completed mission's reward, whose claim goes on to the finish, else the
+		/// finish.
+		/// </summary>
+		public virtual void OnWinDone()
+		{
+			switch( controller.controllers.mission.GetCurrentMission().state )
+			{
+				case Application.Misc.Mission.State.NORMAL:
+					controller.ChangeState( Controller.State.FINISH );
+					break;
+				case Application.Misc.Mission.State.COMPLETE:
+					controller.popups.currency.mission.Show( null );
+					break;
+			}
 		}
 
 

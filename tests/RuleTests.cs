@@ -343,6 +343,24 @@ public class MissionRules : World
         Assert.Equal(0, Current.values.plays);
         Assert.Equal(2, Current.values.attempts);
     }
+
+    [Fact]
+    public void AMissionCompletedInAWonLevelIsRewardedOnceTheBallPopupCloses()
+    {
+        SaveMission(Mission.Type.GAMES, Mission.Behaviour.PROGRESSIVE, 1, currency: 20);
+        Start(level: 3);
+        Play();
+        Assert.Equal(Mission.State.COMPLETE, Current.state);
+        Fall(1400);
+        RunUntil(() => Shown(controller.popups.unlock.newBall));
+        Tap("newball.close");
+        Assert.True(Shown(controller.popups.currency.mission));
+        var currency = controller.counter.values.currency;
+        Tap("mission.claim");
+        Assert.Equal(Controller.State.FINISH, controller.state);
+        Assert.Equal(currency + 20, controller.counter.values.currency);
+        Assert.Equal(1, Current.GetIndex());
+    }
 }
 
 /// <summary>The store's items: Item and its controller.</summary>
