@@ -73,10 +73,11 @@ namespace Velsavel.Application
 			controller.cameras.main.StopTweens( false );
 			SetPosition( controller.cameras.main, 0, 9, -2 );
 
-			// Reset runs only when returning from these states; from any other state the current
-			// track and colours are kept.
+			// Reset runs only when coming from these states (NONE: the launch, or a screen closed
+			// back to the menu); from any other state the current track and colours are kept.
 			switch( controller.p )
 			{
+				case Controller.State.NONE:
 				case Controller.State.GAME:
 				case Controller.State.FINISH:
 				case Controller.State.MENU:

@@ -26,6 +26,7 @@ namespace Velsavel.Application
 			// Track rebuilds only when coming from these states.
 			switch( controller.p )
 			{
+				case Controller.State.NONE:
 				case Controller.State.GAME:
 				case Controller.State.FINISH:
 				case Controller.State.MENU:

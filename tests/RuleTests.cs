@@ -117,6 +117,16 @@ public class GeneratorRules : World
     }
 
     [Fact]
+    public void ALaunchStraightToTheMenuResetsTheTrackAndColoursForTheSavedLevel()
+    {
+        Start(level: 5);
+        Assert.Equal(1, controller.environment.colorIndex);
+        Assert.Equal(controller.environment.GetColor(), controller.screens.game.texts.score.GetColor());
+        Build(15000);
+        Assert.True(Live(controller.elements.roller) > 0);
+    }
+
+    [Fact]
     public void SlopesDisksAndRollersComeWithTheirLevels()
     {
         Start();
