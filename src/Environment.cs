@@ -125,6 +125,7 @@ namespace Velsavel.Application
 					UpdateIndexes();
 					controller.cameraMain.fieldOfView = 70f;
 					SetPosition( parent, 0, 0, 0 );
+					SetPosition( controller.cameras.parent, 0, 0, 0 );
 					SetPosition( controller.cameras.main, 0, 9, -2 );
 				}
 				controller.screens.game.Show( () =>

@@ -127,6 +127,26 @@ public class GeneratorRules : World
     }
 
     [Fact]
+    public void PlayAgainAndReviveBuildTheTrackFromTheStartAsTheMenuDoes()
+    {
+        Start();
+        Play();
+        foreach (var button in new[] { "revive", "skip" })
+        {
+            RunUntil(() => controller.state == Controller.State.REVIVE);
+            Tap(button);
+            Frames(30);
+            if (button == "skip")
+            {
+                Tap("again");
+            }
+            Frames(1);
+            Assert.Equal(Controller.State.GAME, controller.state);
+            Assert.True(controller.generator.components.plate.position.z < controller.generator.distance + 100);
+        }
+    }
+
+    [Fact]
     public void SlopesDisksAndRollersComeWithTheirLevels()
     {
         Start();
