@@ -541,10 +541,15 @@ public static class Scene
     }
 
     /// <summary>The ball starts (or stops) touching the nearest live object with that tag, sent
-    /// as the physics engine does: to a trigger as OnTrigger, else as OnCollision.</summary>
+    /// as the physics engine does: to a trigger as OnTrigger, else as OnCollision; nothing reaches
+    /// a ball that is gone.</summary>
     public static string Touch(Controller controller, string tag, bool enter)
     {
         var ball = controller.character;
+        if (!ball.gameObject.activeInHierarchy)
+        {
+            return "the ball is gone";
+        }
         var touched = Host.Objects()
             .Where(o => o.tag == tag && o.activeInHierarchy && o.GetComponent<Collider>() != null && o.GetComponent<Collider>().enabled)
             .OrderBy(o => Vector3.Distance(o.transform.position, ball.transform.position))

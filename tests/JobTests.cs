@@ -117,6 +117,7 @@ public class JobTests : World
         RunUntil(() => controller.state == Controller.State.FINISH);
         Assert.Equal(Controller.State.LOSE, controller.p);
         Assert.False(controller.character.states.create);
+        Assert.Equal("the ball is gone", Scene.Touch(controller, "COIN", true));
         Assert.Contains("[ads] fail interstitial", output.ToString());
         Assert.True(Shown(controller.screens.finish));
         Assert.Equal("SCORE " + controller.counter.values.score.current, Text(controller.screens.finish.score));
