@@ -186,7 +186,7 @@ namespace Velsavel.Application
             values.score.current = 0;
 
             values.score.best = Storage.GetInt("values.score.best");
-            values.currency = Storage.GetInt("values.currency", 708888888);
+            values.currency = Storage.GetInt("values.currency");
             values.level = Storage.GetInt("values.level");
             // A missing or zero stored level is treated as level 1.
             if (values.level <= 0) values.level = 1;

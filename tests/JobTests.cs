@@ -16,7 +16,7 @@ public class JobTests : World
         var menu = controller.screens.menu;
         Assert.Equal(Controller.State.MENU, controller.state);
         Assert.True(Shown(menu) && Shown(menu.title) && Shown(menu.normalLine) && !Shown(menu.endlessLine));
-        Assert.Equal("708888888", Text(controller.counter.texts.currency));
+        Assert.Equal("0", Text(controller.counter.texts.currency));
         Assert.True(controller.environment.audio.menu.isPlaying);
         Assert.True(controller.environment.audio.menu.volume > 0.9f);
         Assert.Equal(1, Live(controller.elements.begin));
@@ -338,6 +338,7 @@ public class JobTests : World
     [Fact]
     public void TheStoreSelectsOrBuysTheBallOfTheNextRun()
     {
+        Storage.SetInt("values.currency", 100);
         Start();
         Tap("store");
         Frames(40);
