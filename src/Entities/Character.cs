@@ -133,6 +133,8 @@ namespace Velsavel.Application.Entities
             ground = false;
             boost = true;
             hasBurn = false;
+            trail1.gameObject.SetActive(true);
+            trail2.gameObject.SetActive(true);
             trampoline = 0;
             rotation = 0;
             speed = 0;
