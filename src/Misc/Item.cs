@@ -1142,10 +1142,12 @@ namespace Velsavel.Application.Misc
 		{
 			base.OnPointerClick();
 
-			// Only a visible badge grants the reward, so after the flag is stored and the badge
-			// destroyed, later clicks give nothing.
-			if (this.background.states.create == true)
+			// Only a visible badge of an unclaimed reward grants it; the flag is stored at once, so
+			// later clicks give nothing.
+			if (this.background.states.create == true && Storage.GetBool(this.index) == false)
 			{
+				Storage.SetBool(this.index, true);
+
 				this.background.Spawn(this.background.Sequence(this.background.Fade(0.6, 0.0).SetEase(Ease.InElastic, 0f, 0.6f)), this.background.Sequence(this.background.MoveBy(0.6, 0.0, 100.0).SetEase(Ease.InElastic, 0f, 0.6f), this.background.Finish(() =>
 				{
 					this.background.Destroy();
@@ -1153,12 +1155,10 @@ namespace Velsavel.Application.Misc
 					return;
 				})));
 
-				// The flag is written and the reward shown after a half-second delay, letting the
-				// badge begin its exit animation first.
+				// The reward is shown after a half-second delay, letting the badge begin its exit
+				// animation first.
 				this.Sequence(this.Delay(0.5), this.Finish(() =>
 				{
-					Storage.SetBool(this.index, true);
-
 					this.controller.popups.currency.promotion.Show(50);
 
 					return;
