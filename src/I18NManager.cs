@@ -69,7 +69,7 @@ public class I18NManager
         string s = ta.text;
         // There is one entry per line. Lines without exactly one '=' are skipped, so values cannot
         // contain '='. A repeated key makes Dictionary.Add throw.
-        string[] arr = s.Split('\n');
+        string[] arr = s.Split('\r', '\n');
         foreach (string s1 in arr) {
             if (s1 == null) continue;
             string[] tmp = s1.Split('=');
