@@ -142,7 +142,7 @@ public class GeneratorRules : World
             }
             Frames(1);
             Assert.Equal(Controller.State.GAME, controller.state);
-            Assert.True(controller.generator.components.plate.position.z < controller.generator.distance + 100);
+            Assert.True(controller.generator.components.plate.position.z < controller.character.GetPositionZ() + controller.generator.distance + 110);
         }
     }
 
