@@ -194,7 +194,7 @@ public static class Scene
         environment.audio.menu = Sound("music", environment.transform, "bgm/bj0");
         var canvas = Make("canvas").transform;
         environment.background = Ui<Node>("background", canvas);
-        var colors = Add<UICorlorController>("ui.colors");
+        var colors = Add<UIColorController>("ui.colors");
         environment.uiColorController = colors;
         colors.background = Solid<Node>("sky");
 

@@ -24,7 +24,7 @@ namespace Velsavel.Application
 		public Index index;
 
 		public int colorIndex;
-		public UICorlorController uiColorController;
+		public UIColorController uiColorController;
 		public int musicIndex;
 
 		[System.Serializable]

@@ -5,9 +5,9 @@ namespace Velsavel.Application
 	/// <summary>
 	/// Gives the UI the colours of the environment's current scheme.
 	/// </summary>
-	public class UICorlorController : Entity
+	public class UIColorController : Entity
 	{
-		[UnityEngine.Header( "UICorlorController references" )]
+		[UnityEngine.Header( "UIColorController references" )]
 		public Node[] nodes;
 		public Node background;
 
