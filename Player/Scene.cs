@@ -576,7 +576,7 @@ public static class Scene
         var counter = controller.counter.values;
         var ball = controller.character;
         var text = new StringBuilder();
-        text.AppendLine(string.Format("state {0} (before {1}){2}", controller.state, controller.p, controller.IsPause() ? " paused" : string.Empty));
+        text.AppendLine(string.Format("state {0} (before {1}){2}", controller.state, controller.previous, controller.IsPause() ? " paused" : string.Empty));
         text.AppendLine(string.Format("score {0}  best {1}  currency {2}  level {3}  mode {4}  progress {5:0.00}",
             counter.score.current, counter.score.best, counter.currency, counter.level, controller.counter.gameType, controller.screens.game.progressForeground.GetProgress()));
         text.AppendLine("mission: " + controller.controllers.mission.GetCurrentMission().GetDescription() + " (" + controller.controllers.mission.GetCurrentMission().state + ")");

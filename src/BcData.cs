@@ -73,12 +73,12 @@ namespace Velsavel.Application
         {
             // Entering from menu or finish starts a fresh run. From REVIVE the run's score and
             // values are kept, and resetTime counts the revives.
-            if (this.controller.p == Controller.State.MENU ||
-               this.controller.p == Controller.State.FINISH) {
+            if (this.controller.previous == Controller.State.MENU ||
+               this.controller.previous == Controller.State.FINISH) {
                 this.Reset();
             }
 
-            switch (this.controller.p) {
+            switch (this.controller.previous) {
                 case Controller.State.MENU:
                 case Controller.State.FINISH:
                     reset = false;

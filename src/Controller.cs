@@ -71,7 +71,7 @@ namespace Velsavel.Application
 		[HideInInspector]
 		public State state;
 		[HideInInspector]
-		public State p;
+		public State previous;
 
 		[Header( "Controller references" )]
 		public Environment environment;
@@ -96,12 +96,12 @@ namespace Velsavel.Application
 		}
 
 		/// <summary>
-		/// Keeps the state before in p and hands the new state to the environment. NONE goes on to
-		/// the menu.
+		/// Keeps the state before in previous and hands the new state to the environment. NONE goes
+		/// on to the menu.
 		/// </summary>
 		public virtual void ChangeState( State state )
 		{
-			p = this.state;
+			previous = this.state;
 			this.state = state;
 
 			switch( state )

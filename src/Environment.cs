@@ -75,7 +75,7 @@ namespace Velsavel.Application
 
 			// Reset runs only when coming from these states (NONE: the launch, or a screen closed
 			// back to the menu); from any other state the current track and colours are kept.
-			switch( controller.p )
+			switch( controller.previous )
 			{
 				case Controller.State.NONE:
 				case Controller.State.GAME:
@@ -119,7 +119,7 @@ namespace Velsavel.Application
 				AdsManager.Instance.UmEvent( AdsManager.START_GAME, string.Empty + controller.counter.values.level );
 				// From the menu the track built by OnMenu is reused; any other state rebuilds it
 				// first.
-				if( controller.p != Controller.State.MENU )
+				if( controller.previous != Controller.State.MENU )
 				{
 					Reset();
 					UpdateIndexes();
@@ -148,7 +148,7 @@ namespace Velsavel.Application
 
 			AdsManager.Instance.HideBanner();
 
-			switch( controller.p )
+			switch( controller.previous )
 			{
 				case Controller.State.GAMEWIN:
 					// An interstitial is shown first when flagged; the finish screen opens after

@@ -24,7 +24,7 @@ namespace Velsavel.Application
 		public virtual void OnMenu()
 		{
 			// Track rebuilds only when coming from these states.
-			switch( controller.p )
+			switch( controller.previous )
 			{
 				case Controller.State.NONE:
 				case Controller.State.GAME:
@@ -38,7 +38,7 @@ namespace Velsavel.Application
 
 		public virtual void OnGame()
 		{
-			switch( controller.p )
+			switch( controller.previous )
 			{
 				// A new game rebuilds after revive or finish; from the menu the existing track is
 				// reused.

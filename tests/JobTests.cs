@@ -115,7 +115,7 @@ public class JobTests : World
         Play();
         AdsManager.Instance.rewardedVideoReady = false;
         RunUntil(() => controller.state == Controller.State.FINISH);
-        Assert.Equal(Controller.State.LOSE, controller.p);
+        Assert.Equal(Controller.State.LOSE, controller.previous);
         Assert.False(controller.character.states.create);
         Assert.Equal("the ball is gone", Scene.Touch(controller, "COIN", true));
         Assert.Contains("[ads] fail interstitial", output.ToString());

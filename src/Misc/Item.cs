@@ -226,7 +226,7 @@ namespace Velsavel.Application.Misc
 
 		public virtual void OnFinish()
 		{
-			switch (this.controller.p)
+			switch (this.controller.previous)
 			{
 				case Application.Controller.State.LOSE:
 				case Application.Controller.State.GAME:

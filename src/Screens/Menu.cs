@@ -34,7 +34,7 @@ namespace Velsavel.Application.Screens
 			base.OnShow();
 			// The menu music restarts from the beginning only when arriving from these states.
 			// From any other state the music is left as it is.
-			switch(controller.p)
+			switch(controller.previous)
 			{
 			case Controller.State.GAME: case Controller.State.FINISH: case Controller.State.NONE:
 			case Controller.State.PROMOTION:

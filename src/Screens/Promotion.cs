@@ -136,7 +136,7 @@ namespace Velsavel.Application.Screens
 		public virtual void OnClose()
 		{
 			Hide(() => {
-				switch (controller.p) 
+				switch (controller.previous) 
 				{
 				case Controller.State.GAME: case Controller.State.LOSE: case Controller.State.REVIVE:
 					controller.ChangeState(Controller.State.FINISH);
