@@ -30,7 +30,7 @@ namespace Velsavel.Application
             public int games;
             public int currency;
             public int level;
-            public float charactorRevivePostionZ;
+            public float characterRevivePositionZ;
             public float levelDistance;
             public float newBallNotifyTime;
             public bool needShowIntAd;
@@ -160,7 +160,7 @@ namespace Velsavel.Application
             // The level advances and revive state is cleared so the next run starts from the
             // beginning. colorIndex cycles through 0 to 3.
             values.level++;
-            values.charactorRevivePostionZ = 0;
+            values.characterRevivePositionZ = 0;
             reset = false;
             resetTime = 0;
             values.colorIndex = (values.colorIndex + 1) % 4;
@@ -190,7 +190,7 @@ namespace Velsavel.Application
             values.level = Storage.GetInt("values.level");
             // A missing or zero stored level is treated as level 1.
             if (values.level <= 0) values.level = 1;
-            values.charactorRevivePostionZ = 0;
+            values.characterRevivePositionZ = 0;
             if (gameType == GameType.NORMAL) {
                 // Distance grows with the square root of the level: level 1 gives 1000, level 4
                 // gives 1400, level 9 gives 1800.
@@ -206,10 +206,10 @@ namespace Velsavel.Application
             this.UpdateData();
         }
 
-        public virtual void addCharactorReviveDistance(float dis)
+        public virtual void AddCharacterReviveDistance(float dis)
         {
             // Revive places the character 50 units behind the given distance.
-            values.charactorRevivePostionZ = dis - 50;
+            values.characterRevivePositionZ = dis - 50;
         }
 
         public virtual void Save()

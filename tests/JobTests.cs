@@ -138,7 +138,7 @@ public class JobTests : World
         Frames(1);
         Assert.Equal(Controller.State.GAME, controller.state);
         Assert.Equal(score + 1, controller.counter.values.score.current);
-        Assert.Equal(z - 50, controller.counter.values.charactorRevivePostionZ, 3);
+        Assert.Equal(z - 50, controller.counter.values.characterRevivePositionZ, 3);
         Assert.Equal(1, controller.counter.resetTime);
         Assert.True(controller.character.states.create);
     }

@@ -205,7 +205,7 @@ public class CharacterRules : World
         Frames(30);
         Tap("newball.close");
         Tap("again");
-        controller.counter.addCharactorReviveDistance(2500);
+        controller.counter.AddCharacterReviveDistance(2500);
         Fall(0);
         Assert.Equal(Controller.State.GAMEWIN, controller.state);
     }

@@ -234,7 +234,7 @@ namespace Velsavel.Application.Entities
             if (isDangerDied) return;
             isDangerDied = true;
             AdsManager.Instance.UmEvent(AdsManager.DANGER_LOSE, string.Concat(string.Empty, controller.counter.values.level));
-            if (Node_Position.GetPositionZ(this)+controller.counter.values.charactorRevivePostionZ >= controller.counter.values.levelDistance) {
+            if (Node_Position.GetPositionZ(this)+controller.counter.values.characterRevivePositionZ >= controller.counter.values.levelDistance) {
                 controller.ChangeState(Controller.State.GAMEWIN);
             } else {
                 controller.ChangeState(Controller.State.LOSE);
@@ -708,7 +708,7 @@ namespace Velsavel.Application.Entities
             // check for win or loss as the hazard hit.
             if (Node_Position.GetPositionY(this) < controller.generator.components.plate.position.y - 30)
             {
-                if (Node_Position.GetPositionZ(this)+controller.counter.values.charactorRevivePostionZ >= controller.counter.values.levelDistance) {
+                if (Node_Position.GetPositionZ(this)+controller.counter.values.characterRevivePositionZ >= controller.counter.values.levelDistance) {
                     controller.ChangeState(Controller.State.GAMEWIN);
                 } else {
                     controller.ChangeState(Controller.State.LOSE);

@@ -691,7 +691,7 @@ namespace Velsavel.Application.Generators
 
                 // The finish is triggered 50 units early, offset by the revive position, and is
                 // placed only once per run; the flag blocks any repeat.
-                if (this.finish == false && position.z + 50 + this.controller.counter.values.charactorRevivePostionZ >= controller.counter.values.levelDistance)
+                if (this.finish == false && position.z + 50 + this.controller.counter.values.characterRevivePositionZ >= controller.counter.values.levelDistance)
                 {
                     this.finish = true;
 

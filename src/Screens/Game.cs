@@ -111,7 +111,7 @@ namespace Velsavel.Application.Screens
 			base.Update();
 			// Progress is distance covered over the level distance, counting the revive offset.
 			// For example, 30 plus a revive offset of 20 over 200 gives 0.25.
-			progressForeground.SetProgress((controller.character.GetPositionZ() + controller.counter.values.charactorRevivePostionZ) / controller.counter.values.levelDistance);
+			progressForeground.SetProgress((controller.character.GetPositionZ() + controller.counter.values.characterRevivePositionZ) / controller.counter.values.levelDistance);
 			// Maps progress 0..1 to an x offset centred on the bar, with 50 units of margin. At
 			// width 650 and progress 0.25 this gives 600 * -0.25 = -150.
 			progressElement.SetPositionX((progressForeground.GetWidth() - 50f) * (progressForeground.GetProgress() - 0.5f));

@@ -14,7 +14,7 @@ namespace Velsavel.Application.Screens
 			{
 				if( state )
 				{
-					controller.counter.addCharactorReviveDistance( controller.character.GetPositionZ() + controller.counter.values.charactorRevivePostionZ );
+					controller.counter.AddCharacterReviveDistance( controller.character.GetPositionZ() + controller.counter.values.characterRevivePositionZ );
 					Hide( () =>
 					{
 						controller.ChangeState( Controller.State.GAME );
