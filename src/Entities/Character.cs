@@ -171,10 +171,10 @@ namespace Velsavel.Application.Entities
         {
             switch (collision.gameObject.tag)
             {
-                case "SLOP": OnCollisionEnterWithSlop(collision); break;
+                case "SLOP": OnCollisionEnterWithSlope(collision); break;
                 case "TUNNEL": OnCollisionEnterWithTunnel(collision); break;
                 case "DANGER": OnCollisionEnterWithDanger(collision); break;
-                case "BEGIN": OnCollisionEnterWithBEGIN(collision); break;
+                case "BEGIN": OnCollisionEnterWithBegin(collision); break;
 	            case "DISK": OnCollisionEnterWithDisk(collision); break;
                 case "ROLLER": OnCollisionEnterWithRoller(collision); break;
             }
@@ -183,7 +183,7 @@ namespace Velsavel.Application.Entities
         {
             switch (collision.gameObject.tag)
             {
-                case "SLOP": OnCollisionExitWithSlop(collision); break;
+                case "SLOP": OnCollisionExitWithSlope(collision); break;
                 case "TUNNEL": OnCollisionExitWithTunnel(collision); break;
                 case "BEGIN": OnCollisionExitWithBegin(collision); break;
 	            case "DISK": OnCollisionExitWithDisk(collision); break;
@@ -221,7 +221,7 @@ namespace Velsavel.Application.Entities
         /// <summary>
         /// The start block sets a fixed low speed and clears the last block type.
         /// </summary>
-        protected virtual void OnCollisionEnterWithBEGIN(Collision collision) {
+        protected virtual void OnCollisionEnterWithBegin(Collision collision) {
             lastBlockId = 0;
             this.speed = 5;
         }
@@ -240,7 +240,7 @@ namespace Velsavel.Application.Entities
                 controller.ChangeState(Controller.State.LOSE);
             }
         }
-        protected virtual void OnCollisionEnterWithSlop(Collision collision)
+        protected virtual void OnCollisionEnterWithSlope(Collision collision)
         {
         	// Slopes longer than 71 are logged as block type 3, shorter ones as type 2.
         	if (collision.gameObject.transform.parent.GetComponent<Slope>().leng > 71) {
@@ -309,7 +309,7 @@ namespace Velsavel.Application.Entities
         }
 
         // 斜坡de结束
-        protected virtual void OnCollisionExitWithSlop(Collision collision)
+        protected virtual void OnCollisionExitWithSlope(Collision collision)
         {
             this.OnGround(false);
         }
@@ -599,7 +599,7 @@ namespace Velsavel.Application.Entities
 
 	        // Skins that are in no list keep flyParticles null and show no flight effect. effType
 	        // is not reset here, so it keeps its earlier value.
-	        var isBestFound = false;
+	        var isFound = false;
 
 	        foreach (var id in this.lightIds) {
 		        if (id == controller.environment.index.ball) {
@@ -607,25 +607,25 @@ namespace Velsavel.Application.Entities
 			        flyParticles = linghtParticles;
 			        flyParticles.gameObject.SetActive(true);
 			        
-			        isBestFound = true;
+			        isFound = true;
 			        break;
 		        }
 	        }
 
-	        if (!isBestFound) {
+	        if (!isFound) {
 		        foreach (var id in this.fireIds) {
 			        if (id == controller.environment.index.ball) {
 				        effType = EffType.FIRE;
 				        flyParticles = fireParticles;
 				        flyParticles.gameObject.SetActive(true);
 				        
-				        isBestFound = true;
+				        isFound = true;
 				        break;
 			        }
 		        }
 	        }
 
-	        if (!isBestFound) {
+	        if (!isFound) {
 		        foreach (var id in this.teleIds) {
 			        if (id == controller.environment.index.ball) {
 				        effType = EffType.TELEPORT;
@@ -639,33 +639,33 @@ namespace Velsavel.Application.Entities
 				        hitParticles.gameObject.SetActive(true);
 						followParticles.Play(true);
 				        
-				        isBestFound = true;
+				        isFound = true;
 				        break;
 			        }
 		        }
 	        }
 
-	        if (!isBestFound) {
+	        if (!isFound) {
 		        foreach (var id in this.waterIds) {
 			        if (id == controller.environment.index.ball) {
 				        effType = EffType.SHUI;
 				        flyParticles = shuiParticles;
 				        flyParticles.gameObject.SetActive(true);
 				        
-				        isBestFound = true;
+				        isFound = true;
 				        break;
 			        }
 		        }
 	        }
 
-	        if (!isBestFound) {
+	        if (!isFound) {
 		        foreach (var id in this.snowIds) {
 			        if (id == controller.environment.index.ball) {
 				        effType = EffType.SNOW;
 				        flyParticles = snowParticles;
 				        flyParticles.gameObject.SetActive(true);
 				        
-				        isBestFound = true;
+				        isFound = true;
 				        break;
 			        }
 		        }
