@@ -9,7 +9,7 @@ namespace Velsavel.Application
 {
 	public class Generator : Entity
 	{
-		[UnityEngine.Header( "Generator refrences" )]
+		[UnityEngine.Header( "Generator references" )]
 		public Components components;
 
 		[UnityEngine.Header( "Generator settings" )]
@@ -74,10 +74,10 @@ namespace Velsavel.Application
 		/// </summary>
 		public virtual void UpdateComponents()
 		{
-			bool needLoop = false;
-			while( !needLoop )
+			bool done = false;
+			while( !done )
 			{
-				needLoop = true;
+				done = true;
 
 				for( int i = 0; i < transform.childCount; i++ )
 				{
@@ -85,7 +85,7 @@ namespace Velsavel.Application
 					component.Create();
 					if( component.State() )
 					{
-						needLoop = false;
+						done = false;
 					}
 				}
 			}

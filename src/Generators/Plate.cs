@@ -33,7 +33,7 @@ namespace Velsavel.Application.Generators
         protected bool finish;
 
         /// <summary>
-        /// Z up to which roadside decorations have been placed; CreateDecorationn fills from here
+        /// Z up to which roadside decorations have been placed; CreateDecoration fills from here
         /// up to the cursor in steps of 28.
         /// </summary>
         float decorationsPosZ;
@@ -648,7 +648,7 @@ namespace Velsavel.Application.Generators
         }
 
         // 创建两侧的树木和草坪
-        void CreateDecorationn()
+        void CreateDecoration()
         {
             if (settings.decoration.active == true)
             {
@@ -839,7 +839,7 @@ namespace Velsavel.Application.Generators
                     }
                 }
 
-                CreateDecorationn();
+                CreateDecoration();
 
                 // The drop is applied after the segment is built, so the gap comes before the next
                 // segment.
