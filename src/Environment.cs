@@ -481,10 +481,10 @@ namespace Velsavel.Application
 
 		public virtual void UpdateParticles()
 		{
-			float velocity1 = Math.Abs( controller.character.GetVelocityY() );
-			float velocity2 = Math.Abs( controller.character.GetVelocityZ() );
+			float velocityY = Math.Abs( controller.character.GetVelocityY() );
+			float velocityZ = Math.Abs( controller.character.GetVelocityZ() );
 			// One streak per full 50 of the faster speed axis; a speed of 120 gives 3 streaks.
-			float velocity = Math.Max( velocity1, velocity2 );
+			float velocity = Math.Max( velocityY, velocityZ );
 
 			if( velocity > 50 )
 			{

@@ -65,16 +65,16 @@ public class I18NManager
 
         // The resource name must match the language constant, for example a "German" text asset
         // under Resources.
-        TextAsset ta = Resources.Load<TextAsset>(this.language);
-        string s = ta.text;
+        TextAsset asset = Resources.Load<TextAsset>(this.language);
+        string text = asset.text;
         // There is one entry per line. Lines without exactly one '=' are skipped, so values cannot
         // contain '='. A repeated key makes Dictionary.Add throw.
-        string[] arr = s.Split('\r', '\n');
-        foreach (string s1 in arr) {
-            if (s1 == null) continue;
-            string[] tmp = s1.Split('=');
-            if (tmp.Length != 2) continue;
-            dic.Add(tmp[0], tmp[1]);
+        string[] lines = text.Split('\r', '\n');
+        foreach (string line in lines) {
+            if (line == null) continue;
+            string[] pair = line.Split('=');
+            if (pair.Length != 2) continue;
+            dic.Add(pair[0], pair[1]);
         }
     }
     public static I18NManager Instance {

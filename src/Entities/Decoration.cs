@@ -28,9 +28,9 @@ namespace Velsavel.Application.Entities
         protected virtual void UpdateTexture()
         {
             // Texture name comes from the level colour index: index 3 loads "Plates/4004".
-            int textureInt = 4001 + controller.counter.values.colorIndex;
-            string resourceUrl = "Plates/"+textureInt;
-            Texture texture = Resources.Load(resourceUrl, typeof(Texture)) as Texture;
+            int index = 4001 + controller.counter.values.colorIndex;
+            string path = "Plates/"+index;
+            Texture texture = Resources.Load(path, typeof(Texture)) as Texture;
             meshRender.material.mainTexture = texture;
         }
     }

@@ -40,20 +40,20 @@ namespace Velsavel.Application.Entities
         protected virtual void UpdateTexture()
         {
             // Colour index 3 with diskType 1 loads "Plates/d2005".
-            int textureInt = 2002 + controller.counter.values.colorIndex;
-	        string resourceUrl = string.Empty;
+            int index = 2002 + controller.counter.values.colorIndex;
+	        string path = string.Empty;
 	        switch (diskType) {
 		        case 0:
-			        resourceUrl = "Plates/c" + textureInt;
+			        path = "Plates/c" + index;
 			        break;
 		        case 1:
-	                resourceUrl = "Plates/d" + textureInt;
+	                path = "Plates/d" + index;
 			        break;
 		        case 2:
-			        resourceUrl = "Plates/t" + textureInt;
+			        path = "Plates/t" + index;
 			        break;
 	        }
-            Texture texture = Resources.Load(resourceUrl, typeof(Texture)) as Texture;
+            Texture texture = Resources.Load(path, typeof(Texture)) as Texture;
             meshRender.material.mainTexture = texture;
         }
     }

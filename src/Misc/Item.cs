@@ -360,15 +360,15 @@ namespace Velsavel.Application.Misc
 
 		public virtual string GetDescription()
 		{
-			var value1 = this.values.complete;
-			var value2 = this.values.games;
-			var value3 = this.values.games - this.values.plays;
+			var complete = this.values.complete;
+			var games = this.values.games;
+			var left = this.values.games - this.values.plays;
 
 			switch (this.type)
 			{
 				case Type.GAMES:
 				{
-					return string.Format(I18NManager.Instance.GetValue("PLAY {0} GAMES"), value1);
+					return string.Format(I18NManager.Instance.GetValue("PLAY {0} GAMES"), complete);
 				}
 
 				case Type.CURRENCY:
@@ -383,17 +383,17 @@ namespace Velsavel.Application.Misc
 							// left.
 							if (this.reset == true || this.state == State.COMPLETE || this.values.plays == 0)
 							{
-								return string.Format(I18NManager.Instance.GetValue("COLLECT {0} GEMS IN {1} GAME{2}"), value1, value2, value2 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("COLLECT {0} GEMS IN {1} GAME{2}"), complete, games, games != 1 ? "S" : string.Empty);
 							}
 							else
 							{
-								return string.Format(I18NManager.Instance.GetValue("COLLECT {0} GEMS ({1} GAME{2} LEFT)"), value1, value3, value3 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("COLLECT {0} GEMS ({1} GAME{2} LEFT)"), complete, left, left != 1 ? "S" : string.Empty);
 							}
 						}
 
 						case Behaviour.PROGRESSIVE:
 						{
-							return string.Format(I18NManager.Instance.GetValue("COLLECT {0} GEMS"), value1);
+							return string.Format(I18NManager.Instance.GetValue("COLLECT {0} GEMS"), complete);
 						}
 					}
 
@@ -408,17 +408,17 @@ namespace Velsavel.Application.Misc
 						{
 							if (this.reset == true || this.state == State.COMPLETE || this.values.plays == 0)
 							{
-								return string.Format(I18NManager.Instance.GetValue("GET {0} POINTS IN {1} GAME{2}"), value1, value2, value2 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("GET {0} POINTS IN {1} GAME{2}"), complete, games, games != 1 ? "S" : string.Empty);
 							}
 							else
 							{
-								return string.Format(I18NManager.Instance.GetValue("GET {0} POINTS ({1} GAME{2} LEFT)"), value1, value3, value3 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("GET {0} POINTS ({1} GAME{2} LEFT)"), complete, left, left != 1 ? "S" : string.Empty);
 							}
 						}
 
 						case Behaviour.PROGRESSIVE:
 						{
-							return string.Format(I18NManager.Instance.GetValue("GET {0} POINTS"), value1);
+							return string.Format(I18NManager.Instance.GetValue("GET {0} POINTS"), complete);
 						}
 					}
 
@@ -433,17 +433,17 @@ namespace Velsavel.Application.Misc
 						{
 							if (this.reset == true || this.state == State.COMPLETE || this.values.plays == 0)
 							{
-								return string.Format(I18NManager.Instance.GetValue("JUMP {0} TIMES IN {1} GAME{2}"), value1, value2, value2 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("JUMP {0} TIMES IN {1} GAME{2}"), complete, games, games != 1 ? "S" : string.Empty);
 							}
 							else
 							{
-								return string.Format(I18NManager.Instance.GetValue("JUMP {0} TIMES ({1} GAME{2} LEFT)"), value1, value3, value3 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("JUMP {0} TIMES ({1} GAME{2} LEFT)"), complete, left, left != 1 ? "S" : string.Empty);
 							}
 						}
 
 						case Behaviour.PROGRESSIVE:
 						{
-							return string.Format(I18NManager.Instance.GetValue("JUMP {0} TIMES"), value1);
+							return string.Format(I18NManager.Instance.GetValue("JUMP {0} TIMES"), complete);
 						}
 					}
 
@@ -458,17 +458,17 @@ namespace Velsavel.Application.Misc
 						{
 							if (this.reset == true || this.state == State.COMPLETE || this.values.plays == 0)
 							{
-								return string.Format(I18NManager.Instance.GetValue("TAKE BOOST {0} TIMES IN {1} GAME{2}"), value1, value2, value2 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("TAKE BOOST {0} TIMES IN {1} GAME{2}"), complete, games, games != 1 ? "S" : string.Empty);
 							}
 							else
 							{
-								return string.Format(I18NManager.Instance.GetValue("TAKE BOOST {0} TIMES ({1} GAME{2} LEFT)"), value1, value3, value3 != 1 ? "S" : string.Empty);
+								return string.Format(I18NManager.Instance.GetValue("TAKE BOOST {0} TIMES ({1} GAME{2} LEFT)"), complete, left, left != 1 ? "S" : string.Empty);
 							}
 						}
 
 						case Behaviour.PROGRESSIVE:
 						{
-							return string.Format(I18NManager.Instance.GetValue("TAKE BOOST {0} TIMES"), value1);
+							return string.Format(I18NManager.Instance.GetValue("TAKE BOOST {0} TIMES"), complete);
 						}
 					}
 
@@ -574,47 +574,47 @@ namespace Velsavel.Application.Misc
 			{
 				var again = true;
 
-				var state_ = State.NORMAL;
+				var state = State.NORMAL;
 				// The do/while-style loop rerolls the mission type until it differs from both
 				// previous missions' saved types, so no type repeats within any three consecutive
 				// missions; with only five types this always terminates in practice.
-				var type_ = Math.Random(1, 5);
+				var type = Math.Random(1, 5);
 
 				while (again == true)
 				{
 					again = false;
 
-					state_ = State.NORMAL;
-					type_ = Math.Random(1, 5);
+					state = State.NORMAL;
+					type = Math.Random(1, 5);
 
 					// Neighbour types are read straight from storage, so missions must be created
 					// in increasing index order for this check to see the previous two; indices
 					// below zero simply read as NONE.
-					if (Storage.GetInt(string.Format("missions.{0}.type", this.index - 2), (int)Type.NONE) == type_)
+					if (Storage.GetInt(string.Format("missions.{0}.type", this.index - 2), (int)Type.NONE) == type)
 					{
 						again = true;
 					}
 
-					if (Storage.GetInt(string.Format("missions.{0}.type", this.index - 1), (int)Type.NONE) == type_)
+					if (Storage.GetInt(string.Format("missions.{0}.type", this.index - 1), (int)Type.NONE) == type)
 					{
 						again = true;
 					}
 				}
 
-				var behaviour_ = Behaviour.NONE;
+				var behaviour = Behaviour.NONE;
 				// Reward currency is 20 to 50 in steps of ten, assuming Math.Random is inclusive
 				// on both ends, e.g. Random(2, 5) returning 3 gives 30.
-				var complete_ = Math.Random(2, 5) * 10;
-				var games_ = 0;
-				var value_ = 0;
+				var currency = Math.Random(2, 5) * 10;
+				var games = 0;
+				var complete = 0;
 
-				switch ((Type)type_)
+				switch ((Type)type)
 				{
 					case Type.GAMES:
 					{
-						behaviour_ = Behaviour.PROGRESSIVE;
+						behaviour = Behaviour.PROGRESSIVE;
 
-						value_ = (this.index >= 7 ? Math.Random(2, 6) : 2);
+						complete = (this.index >= 7 ? Math.Random(2, 6) : 2);
 
 						break;
 					}
@@ -625,19 +625,19 @@ namespace Velsavel.Application.Misc
 						// of them become limited to a number of games.
 						if (this.index < 7 || Math.Probably(50))
 						{
-							behaviour_ = Behaviour.PROGRESSIVE;
+							behaviour = Behaviour.PROGRESSIVE;
 
-							value_ = (this.index >= 7 ? Math.Random(1, 10) : Math.Random(1, 2)) * 10;
+							complete = (this.index >= 7 ? Math.Random(1, 10) : Math.Random(1, 2)) * 10;
 						}
 						else
 						{
-							behaviour_ = Behaviour.GAMES;
+							behaviour = Behaviour.GAMES;
 
-							games_ = Math.Random(1, 5);
+							games = Math.Random(1, 5);
 
 							// For game-limited currency missions the target scales with the game
 							// count, e.g. 3 games at 10 per game gives 30 gems.
-							value_ = Math.Random(1, 2) * 5 * games_;
+							complete = Math.Random(1, 2) * 5 * games;
 						}
 
 						break;
@@ -647,17 +647,17 @@ namespace Velsavel.Application.Misc
 					{
 						if (this.index < 7 || Math.Probably(50))
 						{
-							behaviour_ = Behaviour.PROGRESSIVE;
+							behaviour = Behaviour.PROGRESSIVE;
 
-							value_ = (this.index >= 7 ? Math.Random(2, 40) : Math.Random(1, 2)) * 1000;
+							complete = (this.index >= 7 ? Math.Random(2, 40) : Math.Random(1, 2)) * 1000;
 						}
 						else
 						{
-							behaviour_ = Behaviour.GAMES;
+							behaviour = Behaviour.GAMES;
 
-							games_ = Math.Random(1, 5);
+							games = Math.Random(1, 5);
 
-							value_ = Math.Random(2, 4) * 1000 * games_;
+							complete = Math.Random(2, 4) * 1000 * games;
 						}
 
 						break;
@@ -667,17 +667,17 @@ namespace Velsavel.Application.Misc
 					{
 						if (this.index < 7 || Math.Probably(50))
 						{
-							behaviour_ = Behaviour.PROGRESSIVE;
+							behaviour = Behaviour.PROGRESSIVE;
 
-							value_ = this.index >= 7 ? Math.Random(20, 200) : Math.Random(10, 20);
+							complete = this.index >= 7 ? Math.Random(20, 200) : Math.Random(10, 20);
 						}
 						else
 						{
-							behaviour_ = Behaviour.GAMES;
+							behaviour = Behaviour.GAMES;
 
-							games_ = Math.Random(1, 5);
+							games = Math.Random(1, 5);
 
-							value_ = Math.Random(20, 50) * games_;
+							complete = Math.Random(20, 50) * games;
 						}
 
 						break;
@@ -687,29 +687,29 @@ namespace Velsavel.Application.Misc
 					{
 						if (this.index < 7 || Math.Probably(50))
 						{
-							behaviour_ = Behaviour.PROGRESSIVE;
+							behaviour = Behaviour.PROGRESSIVE;
 
-							value_ = this.index >= 7 ? Math.Random(10, 100) : Math.Random(5, 20);
+							complete = this.index >= 7 ? Math.Random(10, 100) : Math.Random(5, 20);
 						}
 						else
 						{
-							behaviour_ = Behaviour.GAMES;
+							behaviour = Behaviour.GAMES;
 
-							games_ = Math.Random(1, 5);
+							games = Math.Random(1, 5);
 
-							value_ = Math.Random(5, 10) * games_;
+							complete = Math.Random(5, 10) * games;
 						}
 
 						break;
 					}
 				}
 
-				this.behaviour = behaviour_;
-				this.state = state_;
-				this.type = (Type)type_;
-				this.values.complete = value_;
-				this.values.games = games_;
-				this.values.currency = complete_;
+				this.behaviour = behaviour;
+				this.state = state;
+				this.type = (Type)type;
+				this.values.complete = complete;
+				this.values.games = games;
+				this.values.currency = currency;
 
 				return true;
 			}
