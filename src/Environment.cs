@@ -460,7 +460,7 @@ namespace Velsavel.Application
 			if( animation )
 			{
 				// Fades the control colour to the scheme colour over 5 seconds.
-				controller.control.Sequence( controller.control.Color( 5, GetColor().r, GetColor().g, +GetColor().b, 0 ) );
+				controller.control.Sequence( controller.control.Color( 5, GetColor().r, GetColor().g, GetColor().b, 0 ) );
 			}
 			else
 			{
@@ -475,7 +475,7 @@ namespace Velsavel.Application
 				schemeElements.saturation = 0.7700f;
 				schemeElements.value = 1.0000f;
 
-				controller.control.SetColor( GetColor().r, GetColor().g, +GetColor().b, 0 );
+				controller.control.SetColor( GetColor().r, GetColor().g, GetColor().b, 0 );
 			}
 		}
 

@@ -233,7 +233,7 @@ namespace Velsavel.Application.Entities
         {
             if (isDangerDied) return;
             isDangerDied = true;
-            AdsManager.Instance.UmEvent(AdsManager.DANGER_LOSE, string.Concat(string.Empty, controller.counter.values.level));
+            AdsManager.Instance.UmEvent(AdsManager.DANGER_LOSE, string.Empty + controller.counter.values.level);
             if (Node_Position.GetPositionZ(this)+controller.counter.values.characterRevivePositionZ >= controller.counter.values.levelDistance) {
                 controller.ChangeState(Controller.State.GAMEWIN);
             } else {
@@ -503,10 +503,10 @@ namespace Velsavel.Application.Entities
                     this.Finish(() => {
                         CharacterDecoration3 decoration = (CharacterDecoration3)controller.elements.characterDecoration3.Create();
                         float force = 10f;
-                        Vector3 place = new Vector3((float)Math.Random(-0.25, 0.25), -1, 0);
+                        Vector3 place = new Vector3(Math.Random(-0.25, 0.25), -1, 0);
                         Node_Misc.SetParent(decoration, this.content, false);
                         decoration.element.StopTweens();
-                        Node_Scale.SetScale(decoration.element, 0.5, (float)Math.Random(1, 3), 1);
+                        Node_Scale.SetScale(decoration.element, 0.5, Math.Random(1, 3), 1);
                         Node_Position.SetPosition(decoration.element, 0, 0, 0.5);
                         Node_Rotation.SetRotation(decoration.element, 0, 0, Mathf.Rad2Deg * Mathf.Atan2(place.y, place.x) + 90);
                         decoration.element.Sequence(
@@ -562,7 +562,7 @@ namespace Velsavel.Application.Entities
         public virtual void OnLose()
         {
             Vibration.Vibrate(Vibration.Style.HEAVY);
-            AdsManager.Instance.UmEvent(AdsManager.LOSE_LAST_BLOCK, string.Concat(string.Empty, lastBlockId));
+            AdsManager.Instance.UmEvent(AdsManager.LOSE_LAST_BLOCK, string.Empty + lastBlockId);
             // Shrinks the ball to nothing over 0.1 s before destroying it.
             this.Sequence(
                 Tweener_Scale.Scale(this, 0.1f, 0),
@@ -719,7 +719,7 @@ namespace Velsavel.Application.Entities
         {
             // Spins the ball forward by its forward speed in degrees. It is clamped so it never
             // spins backward.
-            this.transform.RotateAround(this.transform.position, new Vector3(1, 0, 0), (float)Mathf.Max(0, (float)this.rotation));
+            this.transform.RotateAround(this.transform.position, new Vector3(1, 0, 0), Mathf.Max(0, (float)this.rotation));
             this.rotation -= this.rotationDecreaseFactor;
         }
         protected virtual void UpdateContent()

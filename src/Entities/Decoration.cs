@@ -16,7 +16,7 @@ namespace Velsavel.Application.Entities
             Node_Misc.SetParent(this, controller.environment.parent, false);
             // Random height offset scaled by 400. 70% of the time it is -4..8, otherwise up to
             // 20..28.
-            Node_Position.SetPosition(element.Create(), 0, (float)(Math.Random(-0.01, !Math.Probably(30) ? 0.02 : Math.Random(0.05, 0.07)) * 400), 0);
+            Node_Position.SetPosition(element.Create(), 0, Math.Random(-0.01, !Math.Probably(30) ? 0.02 : Math.Random(0.05, 0.07)) * 400, 0);
             UpdateTexture();
         }
 

@@ -35,7 +35,7 @@ namespace Velsavel.Application.Entities
 
 			// The second collider matches the first in size but sits 0.8 higher, at the plate
 			// surface.
-			collider2.center = new UnityEngine.Vector3( 0, -0, 15.63f * index / 2 );
+			collider2.center = new UnityEngine.Vector3( 0, 0, 15.63f * index / 2 );
 			collider2.size = new UnityEngine.Vector3( 6, 2, 15.63f * index );
 		}
 

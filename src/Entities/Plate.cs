@@ -44,7 +44,7 @@ namespace Velsavel.Application.Entities
 			collider1.center = new UnityEngine.Vector3( 0, -0.8f, 15.63f * index / 2 );
 			collider1.size = new UnityEngine.Vector3( 6, 2, 15.63f * index );
 
-			collider2.center = new UnityEngine.Vector3( 0, -0, 15.63f * index / 2 );
+			collider2.center = new UnityEngine.Vector3( 0, 0, 15.63f * index / 2 );
 			collider2.size = new UnityEngine.Vector3( 6, 2, 15.63f * index );
 		}
 

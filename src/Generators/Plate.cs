@@ -52,11 +52,6 @@ namespace Velsavel.Application.Generators
         bool isNewPlant;
         int lv;
 
-        public Plate()
-        {
-
-        }
-
         /// <summary>
         /// Rewinds the generator to the origin for a new run and pre-places trees along the opening
         /// stretch.
@@ -309,7 +304,6 @@ namespace Velsavel.Application.Generators
                         block = 1;
                         break;
                     case 2:
-                        block = 1;
                         block = Math.Random(1, 3);
                         break;
                 }
@@ -339,7 +333,7 @@ namespace Velsavel.Application.Generators
             // m picks the swing direction (0 left, 1 right), t the half-cycle time and width the
             // swing distance; all are shared by every plate in this call.
             int m = Math.Random(0, 1);
-            float t = (float)Math.Random(1.0, 2.0);
+            float t = Math.Random(1.0, 2.0);
             int width = Math.Random(5, 10);
 
             float step = Math.Random(0.5, 1.0);
@@ -414,9 +408,9 @@ namespace Velsavel.Application.Generators
                                     hasBoost = true;
                                     // Here i is never 0, so g and f are always 0 and e is 8 only
                                     // on the last plate: 4 coins, or 2 on the last plate.
-                                    int g = (int)(i == 0 ? 2 : 0);
-                                    int f = (int)(i == 0 ? 2 : 0);
-                                    int e = (int)(i == count - 1 ? 8 : 0);
+                                    int g = i == 0 ? 2 : 0;
+                                    int f = i == 0 ? 2 : 0;
+                                    int e = i == count - 1 ? 8 : 0;
                                     float hs = Math.Random(-0.2, 0.2);
 
                                     // 补一个金币
@@ -588,7 +582,7 @@ namespace Velsavel.Application.Generators
                             {
                                 bool running = Math.Probably(10 + this.lv * 3);
                                 int m = Math.Random(0, 1);
-                                float t = (float)Math.Random(1.0, 2.0);
+                                float t = Math.Random(1.0, 2.0);
                                 int width = Math.Random(5, 10);
 
                                 if (running)
@@ -845,15 +839,13 @@ namespace Velsavel.Application.Generators
                 // segment.
                 if (this.drop)
                 {
-                    float d = Math.Random(100.0, 300.0);
-                    position.y -= d;
+                    position.y -= Math.Random(100.0, 300.0);
                     this.dropIndex = 10;
                 }
 
                 if (this.finish == true)
                 {
-                    int d = 10;
-                    position.y -= d;
+                    position.y -= 10;
                 }
             }
         }

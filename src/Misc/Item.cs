@@ -253,8 +253,6 @@ namespace Velsavel.Application.Misc
 								{
 									this.Fix();
 								}
-
-								return;
 							}));
 
 							switch (this.behaviour)
@@ -288,8 +286,6 @@ namespace Velsavel.Application.Misc
 							this.controller.Sequence(this.controller.Delay(0.1), this.controller.Finish(() =>
 							{
 								this.Fix();
-
-								return;
 							}));
 
 							break;
@@ -559,12 +555,12 @@ namespace Velsavel.Application.Misc
 			Storage.SetInt(string.Format("missions.{0}.behaviour", this.index), (int)this.behaviour);
 			Storage.SetInt(string.Format("missions.{0}.state", this.index), (int)this.state);
 			Storage.SetInt(string.Format("missions.{0}.type", this.index), (int)this.type);
-			Storage.SetInt(string.Format("missions.{0}.values.complete", this.index), (int)this.values.complete);
-			Storage.SetInt(string.Format("missions.{0}.values.start", this.index), (int)this.values.start);
-			Storage.SetInt(string.Format("missions.{0}.values.games", this.index), (int)this.values.games);
-			Storage.SetInt(string.Format("missions.{0}.values.plays", this.index), (int)this.values.plays);
-			Storage.SetInt(string.Format("missions.{0}.values.attempts", this.index), (int)this.values.attempts);
-			Storage.SetInt(string.Format("missions.{0}.values.currency", this.index), (int)this.values.currency);
+			Storage.SetInt(string.Format("missions.{0}.values.complete", this.index), this.values.complete);
+			Storage.SetInt(string.Format("missions.{0}.values.start", this.index), this.values.start);
+			Storage.SetInt(string.Format("missions.{0}.values.games", this.index), this.values.games);
+			Storage.SetInt(string.Format("missions.{0}.values.plays", this.index), this.values.plays);
+			Storage.SetInt(string.Format("missions.{0}.values.attempts", this.index), this.values.attempts);
+			Storage.SetInt(string.Format("missions.{0}.values.currency", this.index), this.values.currency);
 			Storage.Save();
 		}
 
@@ -852,8 +848,6 @@ namespace Velsavel.Application.Misc
 			this.text2.Spawn(this.text2.Sequence(this.text2.Scale(0.2, 0.0).SetEase(Ease.InOutSine)), this.text2.Sequence(this.text2.Fade(0.2, 0.0).SetEase(Ease.InOutSine), this.text2.Finish(() =>
 			{
 				this.text2.Destroy();
-
-				return;
 			})));
 		}
 
@@ -897,15 +891,11 @@ namespace Velsavel.Application.Misc
 			this.text2.Spawn(this.text2.Sequence(this.text2.Delay(0.2), this.text2.Scale(0.2, 0.95).SetEase(Ease.InOutSine), this.text2.Finish(() =>
 			{
 				this.text2.Sequence(this.text2.Scale(0.5, 1.05).SetEase(Ease.InOutSine), this.text2.Scale(0.5, 0.95).SetEase(Ease.InOutSine), this.text2.Loops());
-
-				return;
 			})), this.text2.Sequence(this.text2.Delay(0.2), this.text2.Fade(0.2, 1.0).SetEase(Ease.InOutSine)));
 
 			this.text1.Spawn(this.text1.Sequence(this.text1.Scale(0.2, 0.0).SetEase(Ease.InOutSine)), this.text1.Sequence(this.text1.Fade(0.2, 0.0).SetEase(Ease.InOutSine), this.text1.Finish(() =>
 			{
 				this.text1.Destroy();
-
-				return;
 			})));
 		}
 
@@ -1151,8 +1141,6 @@ namespace Velsavel.Application.Misc
 				this.background.Spawn(this.background.Sequence(this.background.Fade(0.6, 0.0).SetEase(Ease.InElastic, 0f, 0.6f)), this.background.Sequence(this.background.MoveBy(0.6, 0.0, 100.0).SetEase(Ease.InElastic, 0f, 0.6f), this.background.Finish(() =>
 				{
 					this.background.Destroy();
-
-					return;
 				})));
 
 				// The reward is shown after a half-second delay, letting the badge begin its exit
@@ -1160,8 +1148,6 @@ namespace Velsavel.Application.Misc
 				this.Sequence(this.Delay(0.5), this.Finish(() =>
 				{
 					this.controller.popups.currency.promotion.Show(50);
-
-					return;
 				}));
 			}
 		}

@@ -153,7 +153,7 @@ namespace Velsavel.Application.Screens
 		}
 		public virtual void OnDouble()
 		{
-			AdsManager.Instance.ShowRewardedVideo(new System.Action<bool>((state) => {
+			AdsManager.Instance.ShowRewardedVideo((state) => {
 				if(state)
 				{
 					int i = 0;
@@ -170,7 +170,7 @@ namespace Velsavel.Application.Screens
 					}
 					AdsManager.Instance.UmEvent(AdsManager.PROMOTION_VIDEO, string.Empty + i);
 				}
-			}));
+			});
 		}
 
 		public virtual int GetIndex()
