@@ -71,8 +71,8 @@ namespace Velsavel.Application.Entities
 
 		protected virtual void UpdateTexture()
 		{
-			// Texture names start at 2002, so colour index 0 loads "Plates/2002" and index 6 loads
-			// "Plates/2008".
+			// Texture names start at 2002, so colour index 0 loads "Plates/2002" and index 3 loads
+			// "Plates/2005".
 			int index = 2002 + controller.counter.values.colorIndex;
 			SetTexture( "Plates/" + index );
 		}

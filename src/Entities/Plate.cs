@@ -76,8 +76,8 @@ namespace Velsavel.Application.Entities
 
 		protected virtual void UpdateTexture()
 		{
-			// Texture follows the current colour scheme: 2002 plus colorIndex, which Environment
-			// keeps in 0..6.
+			// Texture follows the counter's colour index: 2002 plus colorIndex, which each win moves
+			// on through 0..3.
 			int index = 2002 + controller.counter.values.colorIndex;
 			SetTexture( "Plates/" + index );
 		}
